@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class StartPoint : MonoBehaviour {
+
+	void Start () {
+		collider.isTrigger = true;
+		useGUILayout = false;
+	}
+
+	/// <summary>
+	/// Any collider entering starts tracking. Removing the collider makes this fire only once.
+	/// </summary>
+	void OnTriggerEnter(Collider collider) {
+		Controller.sharedController.StartDistance();
+		Destroy(GetComponent<Collider>());
+	}
+}
