@@ -143,7 +143,7 @@ public class Bezier : MonoBehaviour {
 	public void Clean(){
 		// Spreads the points evenly in z between the first and last z; x and y are set from
 		// points[0].
-		var step = (points[points.Length-1].z-points[0].z)/points.Length;
+		var step = (points[points.Length-1].z-points[0].z)/(points.Length-1);
 		for (int i = 1; i < points.Length; i++) {
 			points[i] = points[i-1]+new Vector3(0, 0, step);
 		}

@@ -114,14 +114,14 @@ public class BezierLandscape : MonoBehaviour {
 			}
 
 			// Passing no material leaves the collider mesh without a renderer.
-			GameObject o = createMesh(verts, null, tris, null);
+			GameObject go = createMesh(verts, null, tris, null);
 
-			MeshCollider mc = o.AddComponent<MeshCollider>();
+			MeshCollider mc = go.AddComponent<MeshCollider>();
 			// Each segment collider is put on layer 10 and marked static like the parent.
 			mc.smoothSphereCollisions = true;
 
-			o.layer = 10;
-			o.isStatic = true;
+			go.layer = 10;
+			go.isStatic = true;
 		});
 	}
 

@@ -34,9 +34,9 @@ public class Line : MonoBehaviour {
 	}
 
 	public void Fill() {
-		// Divides by the point count, not the gap count, so the last point ends one step short of
-		// its old Z: 5 points from z 0 to 10 end at z 8.
-		float dz = (points[points.Length-1].z - points[0].z) / points.Length;
+		// Divides by the gap count, so the last point keeps its old Z: 5 points from z 0 to 10 end
+		// at z 10.
+		float dz = (points[points.Length-1].z - points[0].z) / (points.Length-1);
 		for(int i = 1; i < points.Length; i++) {
 			points[i] = points[i-1] + new Vector3(0, 0, dz);
 		}
