@@ -90,7 +90,7 @@ public class JobTests
 		Assert.Equal(45, bike.gas.minEmission);
 		Assert.True(bike.audio.pitch > 0.15f);
 		Assert.True(Camera.mainCamera.transform.position.z > z - 10);
-		Assert.True(bike.rearFork.contact && bike.frontFork.contact);
+		Assert.True(bike.rearFork.contact && bike.frontFork.contact && bike.rearFork.dust.emit);
 
 		float speed = bike.speed;
 		Host.Run("hold joystick_button_0 0.5");
@@ -133,6 +133,9 @@ public class JobTests
 
 		Host.Run("click Next");
 		Assert.Equal(4, Application.loadedLevel);
+		Assert.Contains("Finish", Host.Run("wait 0.5", "hold UpArrow 6"));
+		Host.Run("press Escape");
+		Assert.Equal(0, Application.loadedLevel);
 	}
 
 	[Fact]

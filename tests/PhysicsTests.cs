@@ -49,7 +49,19 @@ public class PhysicsTests
 		moving.AddComponent<MeshRenderer>();
 		moving.AddComponent<Moving>();
 
+		// RigidbodySleep floats until something wakes it; Rotate spins; FollowProjector keeps pointing down.
+		GameObject asleep = new GameObject("asleep");
+		asleep.transform.position = new Vector3(-5, 5, 10);
+		asleep.AddComponent<Rigidbody>();
+		asleep.AddComponent<RigidbodySleep>();
+		Rotate spinner = new GameObject("spinner").AddComponent<Rotate>();
+		FollowProjector shadow = new GameObject("shadow").AddComponent<FollowProjector>();
+		shadow.transform.parent = spinner.transform;
+
 		Steps(10);
+		Assert.Equal(5f, asleep.transform.position.y);
+		Assert.True(spinner.transform.up.y < 0.99f);
+		Assert.Equal(Vector3.down.ToString(), shadow.transform.forward.ToString());
 		Assert.Equal(new Vector3(0, 2, -10).ToString(), moving.transform.position.ToString());
 		Assert.True(rockBody.isKinematic);
 		Assert.Equal(3f, rock.transform.position.y);

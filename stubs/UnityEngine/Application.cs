@@ -64,8 +64,8 @@ namespace UnityEngine
 	}
 
 	public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+	public enum DeviceOrientation { Unknown, LandscapeLeft, LandscapeRight }
+	public enum ScreenOrientation { Unknown, LandscapeLeft, LandscapeRight }
 
 	public struct Touch { public Vector2 position; }
 

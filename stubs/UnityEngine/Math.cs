@@ -134,7 +134,7 @@ namespace UnityEngine
 	{
 		float[] m;
 
-		public float this[int row, int column] { get { return m == null ? (row == column ? 1 : 0) : m[row * 4 + column]; } }
+		internal float this[int row, int column] { get { return m == null ? (row == column ? 1 : 0) : m[row * 4 + column]; } }
 
 		public static Matrix4x4 identity { get { return Scale(Vector3.one); } }
 

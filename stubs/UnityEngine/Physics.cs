@@ -142,7 +142,7 @@ namespace UnityEngine
 		}
 	}
 
-	public struct JointSpring { public float spring, damper, targetPosition; }
+	public struct JointSpring { public float spring, targetPosition; }
 
 	public class HingeJoint : Component { public JointSpring spring; }
 
