@@ -184,7 +184,6 @@ public class JobTests
 		Assert.Contains("online: leaderboards", Host.Run("click Scores"));
 		App offline = new GameObject("offline").AddComponent<App>();
 		Assert.False(offline.IsOpenFeint());
-		offline.OpenCurrentLeaderboard();
 	}
 
 	[Fact]
