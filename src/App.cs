@@ -221,8 +221,8 @@ public class App : MonoBehaviour {
 	private AudioSource currentMusic;
 	
 	/// <summary>
-	/// Every call adds a new silent source; Update fades the current one in and fades out and
-	/// destroys the rest.
+	/// Every call adds a new source, playing silent; Update fades the current one in and fades out
+	/// and destroys the rest.
 	/// </summary>
 	public void PlayMusic(AudioClip clip) {
 		if (clip == null) {
@@ -233,6 +233,7 @@ public class App : MonoBehaviour {
 			a2.volume = 0;
 			a2.clip = clip;
 			a2.loop = true;
+			a2.Play();
 			currentMusic = a2;
 		}
 	}

@@ -211,6 +211,7 @@ public class BezierLandscape : MonoBehaviour {
 			// U advances 0.1 per unit of path length, so a 10-unit span covers one texture repeat.
 			v += (next -point).magnitude * 0.1f;
 		}
+		Destroy(temp);
 
 		// Make triangles now
 		for(int i = 0; i < points.Length-1; i++) {

@@ -132,7 +132,7 @@ public class Bike : MonoBehaviour {
 	
 	void OnCollisionEnter(Collision collision) {
 		// Layer 10 is the ground layer these hit sounds listen for.
-		if (collision.gameObject.layer == 10 && audioHits!=null) {
+		if (collision.gameObject.layer == 10 && audioHits!=null && audioHits.Length>0) {
 			if (collision.impactForceSum.sqrMagnitude > 1) {
 				int n = Random.Range(0,audioHits.Length);
 				AudioSource.PlayClipAtPoint(audioHits[n],myTransform.position);

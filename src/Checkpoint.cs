@@ -27,7 +27,7 @@ public class Checkpoint : MonoBehaviour {
 	protected void OnTriggerEnter(Collider coll) {
 		print ("Checkpoint Enter "+coll.gameObject.name);
 		Bike bike = ComponentHelper.GetParentComponent<Bike>(coll);
-		if (bike) {
+		if (bike && Controller.sharedController) {
 			
 			Info info = new Info();
 			Rigidbody r = bike.rigidbody;

@@ -71,6 +71,7 @@ public class Controller : MonoBehaviour {
 			bike.transform.position = info.position;
 			bike.transform.rotation = info.rotation;
 			bike.rigidbody.velocity = info.velocity;
+			bike.rigidbody.angularVelocity = info.angularVelocity;
 			
 			Rigidbody []list = GetComponentsInChildren<Rigidbody>();
 			// Every body under the controller gets the saved velocity so the rider moves with the

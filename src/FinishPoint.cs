@@ -10,7 +10,7 @@ public class FinishPoint : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider collider){		
-		Controller.sharedController.FinishDistance();
+		if (Controller.sharedController) Controller.sharedController.FinishDistance();
 		// Removing the collider makes the finish fire only once.
 		Destroy(GetComponent<Collider>());
 	}

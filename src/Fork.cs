@@ -100,7 +100,7 @@ public class Fork : MonoBehaviour {
 		// Forward direction along the surface, used by Bike for thrust.
 		tangent = Vector3.Cross (contactPoint.normal, myTransform.right);
 
-		if (collision.gameObject.layer == 10 && audioHits!=null) {
+		if (collision.gameObject.layer == 10 && audioHits!=null && audioHits.Length>0) {
 			int n = Random.Range(0,audioHits.Length);
 			AudioSource.PlayClipAtPoint(audioHits[n],myTransform.position);
 		}

@@ -119,6 +119,7 @@ public class Landscape : MonoBehaviour {
 
 			v += (next -point).magnitude * 0.1f;
 		}
+		Destroy(temp);
 
 		// Make triangles now
 		for(int i = 0; i < points.Length-1; i++) {

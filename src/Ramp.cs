@@ -109,7 +109,7 @@ public class Ramp : MonoBehaviour {
 			tris[indexTris++] = indexVert+3;
 			tris[indexTris++] = indexVert+4;
 			tris[indexTris++] = indexVert+1;
-			tris[indexTris++] = indexVert+3;
+			tris[indexTris++] = indexVert+4;
 			tris[indexTris++] = indexVert+2;
 			tris[indexTris++] = indexVert+2;
 			tris[indexTris++] = indexVert+4;
@@ -131,7 +131,7 @@ public class Ramp : MonoBehaviour {
 			tris[indexTris++] = indexVert+3+6;
 			tris[indexTris++] = indexVert+4+6;
 			tris[indexTris++] = indexVert+1+6;
-			tris[indexTris++] = indexVert+3+6;
+			tris[indexTris++] = indexVert+4+6;
 			tris[indexTris++] = indexVert+2+6;
 			tris[indexTris++] = indexVert+2+6;
 			tris[indexTris++] = indexVert+4+6;

@@ -11,7 +11,7 @@ public class StartPoint : MonoBehaviour {
 	/// Any collider entering starts tracking. Removing the collider makes this fire only once.
 	/// </summary>
 	void OnTriggerEnter(Collider collider) {
-		Controller.sharedController.StartDistance();
+		if (Controller.sharedController) Controller.sharedController.StartDistance();
 		Destroy(GetComponent<Collider>());
 	}
 }

@@ -23,6 +23,7 @@ public class AppTests
 		for (int i = 0; i < 50; i++) Engine.Step(0.02f);
 		AudioSource music = app.GetComponent<AudioSource>();
 		Assert.Equal("new", music.clip.name);
+		Assert.True(music.isPlaying);
 		Assert.Single(app.GetComponentsInChildren<AudioSource>());
 		Assert.InRange(music.volume, 0.17f, 0.23f);
 

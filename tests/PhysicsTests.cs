@@ -60,7 +60,7 @@ public class PhysicsTests
 
 		Steps(10);
 		Assert.Equal(5f, asleep.transform.position.y);
-		Assert.True(spinner.transform.up.y < 0.99f);
+		Assert.InRange(Vector3.Angle(Vector3.up, spinner.transform.up), 71, 73);
 		Assert.Equal(Vector3.down.ToString(), shadow.transform.forward.ToString());
 		Assert.Equal(new Vector3(0, 2, -10).ToString(), moving.transform.position.ToString());
 		Assert.True(rockBody.isKinematic);

@@ -42,6 +42,12 @@ public class TrackTests
 		Mesh pylons = ramp.transform.GetComponentsInChildren<MeshRenderer>().Single(r => r.material != null).GetComponent<MeshFilter>().mesh;
 		Assert.Equal(pylons.vertices.Length / 12 * 42, pylons.triangles.Length);
 		Assert.True(pylons.vertices.Length >= 24);
+		// Each pylon triangle lies in a face of its prism: the level top or an upright side.
+		for (int t = 0; t < pylons.triangles.Length; t += 3) {
+			Vector3 a = pylons.vertices[pylons.triangles[t]];
+			Vector3 n = Vector3.Cross(pylons.vertices[pylons.triangles[t + 1]] - a, pylons.vertices[pylons.triangles[t + 2]] - a).normalized;
+			Assert.True(System.Math.Abs(n.y) < 0.001f || System.Math.Abs(n.y) > 0.999f);
+		}
 
 		Assert.Null(flat.GetComponent<Line>());
 		Assert.Null(hill.GetComponent<Bezier>());

@@ -164,8 +164,9 @@ namespace UnityEngine
 	{
 		public float volume = 1, pitch = 1;
 		public AudioClip clip;
-		public bool loop;
+		public bool loop, isPlaying;
 
+		public void Play() { isPlaying = true; Console.WriteLine("playing: " + clip.name); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Console.WriteLine("sound: " + clip.name); }
 	}
 

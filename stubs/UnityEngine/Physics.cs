@@ -45,6 +45,7 @@ namespace UnityEngine
 
 		public Vector3 angularVelocity {
 			get { Rigidbody t = top; return t == this ? _angularVelocity : t.angularVelocity; }
+			set { Rigidbody t = top; if (t != this) { t.angularVelocity = value; return; } _angularVelocity = Freeze(value, 16); sleeping = false; }
 		}
 
 		/// <summary>Zeroes the frozen axes of a move (shift 2) or a turn (shift 16).</summary>
