@@ -7,7 +7,7 @@ public class Bike : MonoBehaviour {
 
 	public const float throttleMax = 50f;
 	private const float enginePitchMin = 0.15f;
-	private const float enginePithcMax = 1.5f;
+	private const float enginePitchMax = 1.5f;
 
 	public Fork frontFork;
 	public Fork rearFork;
@@ -55,7 +55,7 @@ public class Bike : MonoBehaviour {
 
 	protected void Update() {
 		// Emission runs from 10 at zero throttle to 50 at throttleMax.
-		gas.minEmission  = (int) Mathf.Lerp(10,throttleMax,throttle/(float)throttleMax);
+		gas.minEmission  = (int) Mathf.Lerp(10,throttleMax,throttle/throttleMax);
 		gas.maxEmission = gas.minEmission;
 
 		rearFork.throttle = throttle;
@@ -147,13 +147,13 @@ public class Bike : MonoBehaviour {
 			}
 			// Pitch follows throttle with a random factor redrawn every 15 frames; with rear
 			// contact it is scaled by 0.6 to 0.9 by speed.
-			float target = Mathf.Lerp(enginePitchMin,enginePithcMax,throttle/throttleMax)*engineRandomK;
+			float target = Mathf.Lerp(enginePitchMin,enginePitchMax,throttle/throttleMax)*engineRandomK;
 			if (rearFork.contact) {
 				float k = Mathf.Lerp(0.6f,0.9f,(rigidbody.velocity.magnitude/throttleMax));
 				target *= k;
 			}
 			enginePitch = Mathf.SmoothDamp(enginePitch,target,ref enginePitchSpeed,0.2f);
-			audioSource.pitch = Mathf.Max(enginePitchMin,Mathf.Min(enginePithcMax,enginePitch));
+			audioSource.pitch = Mathf.Max(enginePitchMin,Mathf.Min(enginePitchMax,enginePitch));
 			
 		}
 		else {
