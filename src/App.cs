@@ -127,7 +127,7 @@ public class App : MonoBehaviour {
 	}
 	
 	public static readonly ProductInfo pack0 = new ProductInfo {
-		levels = new int[] {1,2,3,4,5,6,7,8,9,10,checkpointLayer,12,13,14,15,16,17,18,19,20,21,22,23,24,25,26,27,28,29,30},
+		levels = new int[] {1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17,18,19,20,21,22,23,24,25,26,27,28,29,30},
 		boards = new string[] {"752647","752657","752667","752677","752687","752697","752707","752717","752727","752737","752747","752757","752767","752777","752787","752797","752807","752817","752827","752837","752847","752857","752867","752877","752887","752897","752907","752917","752927","752937","752947"}
 	};
 	public static readonly ProductInfo pack1 = new ProductInfo {
@@ -229,12 +229,12 @@ public class App : MonoBehaviour {
 			currentMusic = null;
 		}
 		else {
-			AudioSource a2 = this.gameObject.AddComponent<AudioSource>();
-			a2.volume = 0;
-			a2.clip = clip;
-			a2.loop = true;
-			a2.Play();
-			currentMusic = a2;
+			AudioSource source = this.gameObject.AddComponent<AudioSource>();
+			source.volume = 0;
+			source.clip = clip;
+			source.loop = true;
+			source.Play();
+			currentMusic = source;
 		}
 	}
 	
@@ -332,13 +332,11 @@ public class App : MonoBehaviour {
 	/// Any error, including no connection, counts as not logged in.
 	/// </summary>
 	public bool IsOpenFeint() {
-		bool r;
 		try {
-			r = openFeint.isUserLoggedIn();
+			return openFeint.isUserLoggedIn();
 		}
 		catch {
-			r = false;
+			return false;
 		}
-		return r;
 	}
 }
