@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class BezierLandscape : MonoBehaviour {
 
 	public Material material, verticalMaterial;
-	Bezier line;
+	Bezier bezier;
 	public float pathWidth = 10;
 	public float H = 0.5f;
 	public float W = 25;
@@ -16,7 +16,7 @@ public class BezierLandscape : MonoBehaviour {
 
 	// Use this for initialization
 	protected void Start () {
-		line = GetComponent<Bezier>();
+		bezier = GetComponent<Bezier>();
 
 		// The visual mesh must be built before the Bezier component is destroyed below, since both
 		// builders read it.
@@ -25,8 +25,8 @@ public class BezierLandscape : MonoBehaviour {
 		createColliders();
 
 		// Destroy is deferred to the end of the frame, so later code in this method could still
-		// read line.
-		Destroy(line);
+		// read bezier.
+		Destroy(bezier);
 
 		gameObject.layer = 10;
 		gameObject.isStatic = true;
@@ -50,7 +50,7 @@ public class BezierLandscape : MonoBehaviour {
 	void createColliders() {
 		// Colliders are built one mesh per segment, each with four vertices per point and three
 		// quads per span.
-		line.EachSegment(5, delegate (Vector3[] points) {
+		bezier.EachSegment(5, delegate (Vector3[] points) {
 
 			Vector3[] verts = new Vector3[points.Length * 4];
 			// Three quads per span, two triangles each, three indices per triangle: 5 points give
@@ -130,7 +130,7 @@ public class BezierLandscape : MonoBehaviour {
 
 		// The visual mesh uses the same smoothing depth, 5, as the colliders, so both surfaces
 		// follow the same curve.
-		Vector3[] points = line.GetSpline(5);
+		Vector3[] points = bezier.GetSpline(5);
 
 		Vector3[] verts = new Vector3[points.Length * 4];
 		Vector2[] uvs = new Vector2[verts.Length];
