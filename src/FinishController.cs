@@ -13,11 +13,10 @@ public class FinishController : MonoBehaviour
 		this.board = board.transform;
 		
 		oper = Camera.mainCamera.GetComponent<Operator>();
-		Transform boardT = board.transform;
 		// The camera looks 7 units above the board and sits 10 units along the board's own up
 		// axis.
-		oper.look = boardT.position + Vector3.up*7;
-		oper.point = oper.look + boardT.up*10;
+		oper.look = this.board.position + Vector3.up*7;
+		oper.point = oper.look + this.board.up*10;
 		oper.smoothTime = 2;
 	}
 	
