@@ -41,11 +41,9 @@ public class Bezier : MonoBehaviour {
 		for (int i = 0; i*3 < this.points.Length-3; i++) {
 
 			var t = 0.05f;
-			points.Add(Evaluate(i, 0)); // staring point
-			float angle = 0;
+			points.Add(Evaluate(i, 0)); // starting point
 			float planeSegment = 0;
 			while (t < 0.95f) {
-				var a = Evaluate(i, t-0.05f);
 				var b = Evaluate(i, t);
 				var c = Evaluate(i, t+0.05f);
 
@@ -69,7 +67,7 @@ public class Bezier : MonoBehaviour {
 		for (int i = 0; i*3 < this.points.Length-3; i++) {
 
 			var t = 0.05f;
-			points.Add(Evaluate(i, 0)); // staring point
+			points.Add(Evaluate(i, 0)); // starting point
 			float angle = 0;
 			float planeSegment = 0;
 			while (t < 0.95f) {
@@ -102,7 +100,7 @@ public class Bezier : MonoBehaviour {
 		for (int i = 0; i*3 < this.points.Length-3; i++) {
 			
 			var t = 0.05f;
-			points.Add(Evaluate(i, 0)); // staring point
+			points.Add(Evaluate(i, 0)); // starting point
 			float angle = 0;
 			float planeSegment = 0;
 			while (t < 0.95f) {
